@@ -6,12 +6,13 @@ using System.Threading;
 using BraroTec;
 using Xunit;
 
+[Collection("Device stand-in")]
 public class IspTests
 {
-    static readonly string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
+    internal static readonly string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
 
     // Starts the command that puts a pseudo-terminal at port and waits for its link.
-    static Process Plug(string port, string command, string arguments)
+    internal static Process Plug(string port, string command, string arguments)
     {
         Process process = Process.Start(command, arguments);
         for (int i = 0; i < 100 && !File.Exists(port); i++)
@@ -22,7 +23,7 @@ public class IspTests
     }
 
     // Ends a process with SIGTERM, so that socat ends its peer too.
-    static void Unplug(Process process)
+    internal static void Unplug(Process process)
     {
         Process.Start("kill", process.Id.ToString()).WaitForExit();
         process.WaitForExit();
