@@ -6,7 +6,9 @@ using System.Threading;
 using BraroTec;
 using Xunit;
 
-[Collection("Device stand-in")]
+// The tests share the device list, the environment and Mono's WinForms, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class IspTests
 {
     internal static readonly string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));

@@ -10,14 +10,14 @@ namespace BraroTec
     {
         public static void AppendTextColorful(this RichTextBox rtBox, string text,Color color,Font font)
         {
-            // Moving the caret to the end first makes the colour apply only to the newly appended
-            // text.
+            // Moving the caret to the end first makes the colour and font apply only to the newly
+            // appended text.
             rtBox.SelectionStart = rtBox.TextLength;
             rtBox.SelectionLength = 0;
 
             rtBox.SelectionColor = color;
-            rtBox.AppendText(text + "\r\n");
             rtBox.SelectionFont = font;
+            rtBox.AppendText(text + "\r\n");
         }
 
         public static Font fontOfRichTextBoxRegular = new Font("Courier New", 9.0F, FontStyle.Regular);
