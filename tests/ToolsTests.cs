@@ -34,10 +34,12 @@ namespace Tools
             Assert.Equal("<listen port>=<5476>;", Tools.FileHelper.GetContentFromFile(fileName));
             new Bitmap(7, 5).Save(fileName, ImageFormat.Png);
             Assert.Equal(new Size(7, 5), Tools.FileHelper.LoadImageFromFile(fileName).Size);
+            File.WriteAllText(fileName, "not an image");
+            Assert.Null(Tools.FileHelper.LoadImageFromFile(fileName));
             string missing = fileName + ".missing";
             Assert.Null(Tools.FileHelper.GetContentFromFile(missing));
             Assert.Null(Tools.FileHelper.LoadImageFromFile(missing));
-            Assert.Equal("tar.gz", Tools.FileHelper.GetFileTypeName("a.tar.gz"));
+            Assert.Equal("gz", Tools.FileHelper.GetFileTypeName("a.tar.gz"));
             Assert.Null(Tools.FileHelper.GetFileTypeName("firmware"));
         }
 
@@ -96,6 +98,13 @@ namespace Tools
                 Assert.Equal("served /firmware.bin", File.ReadAllText(fileName));
                 Assert.False(Tools.WebHelper.DownloadFile(url + "missing", fileName));
 
+                // A failed upload must not end the process. The test host outlives an unhandled
+                // exception on another thread, so the upload runs in a plain Mono process.
+                string script = fileName + ".cs";
+                File.WriteAllText(script, "Tools.Tools.WebHelper.UploadFileAsyc(\"" + url + "upload\", \"" + fileName + ".missing\", 0);\nSystem.Threading.Thread.Sleep(1000);\n");
+                Process upload = Process.Start(new ProcessStartInfo("csharp", "-r:" + typeof(Tools).Assembly.Location + " " + script) { UseShellExecute = false });
+                upload.WaitForExit();
+                Assert.Equal(0, upload.ExitCode);
                 File.WriteAllText(fileName, "uploaded log");
                 Tools.WebHelper.UploadFileAsyc(url + "upload", fileName, 500);
                 Assert.False(received.WaitOne(0));

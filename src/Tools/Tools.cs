@@ -120,12 +120,13 @@ namespace Tools
                 {
                     // FileMode.Create truncates an existing file; a null array still leaves an
                     // empty file.
-                    FileStream fs = new FileStream(fileName, FileMode.Create);
-                    if (data != null)
+                    using (FileStream fs = new FileStream(fileName, FileMode.Create))
                     {
-                        fs.Write(data, 0, data.Length);
+                        if (data != null)
+                        {
+                            fs.Write(data, 0, data.Length);
+                        }
                     }
-                    fs.Close();
                 }
                 catch
                 {
@@ -161,19 +162,20 @@ namespace Tools
                 Bitmap bitmap = null;
                 try
                 {
-                    FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-                    // Reading from an explicit stream that is then closed avoids keeping the file
-                    // locked by the bitmap.
-                    bitmap = (Bitmap)Bitmap.FromStream(fs);
-                    fs.Close();
-                    fs.Dispose();          
+                    // Reading from an explicit stream that is then closed, even when decoding
+                    // fails, avoids keeping the file locked by the bitmap.
+                    using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                    {
+                        // A copy is made while the stream is open because the decoded bitmap, a GIF
+                        // say, reads from it for its lifetime.
+                        bitmap = new Bitmap(Bitmap.FromStream(fs));
+                    }
                 }   
                 catch 
                 {
                 }
-                // A copy is returned because the decoded bitmap depends on the stream just closed;
-                // if decoding failed, bitmap is null and this line throws.
-                return new Bitmap((Image)bitmap);  
+                // null when the file is not an image, as when it is missing.
+                return bitmap;  
             }
 
             //to get a test string from disk.
@@ -183,7 +185,7 @@ namespace Tools
                 {
                     return null;
                 }
-                FileStream fs = new FileStream(fileName, FileMode.Open);//file stream
+                FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);//file stream
                 StreamReader sr = new StreamReader(fs);                 //file Reader.
                 string s = sr.ReadToEnd();
                 sr.Close();
@@ -201,8 +203,8 @@ namespace Tools
                 {
                     return null;
                 }
-                // Splits at the first dot, so "a.tar.gz" yields "tar.gz".
-                int pos = fileName.IndexOf('.');
+                // Splits at the last dot, so "a.tar.gz" yields "gz".
+                int pos = fileName.LastIndexOf('.');
                 return fileName.Substring(pos + 1, fileName.Length - pos - 1).ToLower();
             }
         }
@@ -220,15 +222,12 @@ namespace Tools
                 try
                 {
                     string source = "";
-                    WebClient wc = new WebClient();
-                    Stream stream = wc.OpenRead(url);
-                    StreamReader streamReader = new StreamReader(stream, Encoding.UTF8);
-                    source = streamReader.ReadToEnd();
-
-                    stream.Close();
-                    wc.Dispose();
-                    stream.Dispose();
-                    streamReader.Dispose();
+                    using (WebClient wc = new WebClient())
+                    using (Stream stream = wc.OpenRead(url))
+                    using (StreamReader streamReader = new StreamReader(stream, Encoding.UTF8))
+                    {
+                        source = streamReader.ReadToEnd();
+                    }
 
                     return source;
                 }
@@ -262,8 +261,8 @@ namespace Tools
             }
 
             /// <summary>
-            /// Starts a background upload after waiting delay milliseconds and returns at once; the
-            /// catch only covers starting the thread, so upload errors occur on that thread.
+            /// Starts a background upload after waiting delay milliseconds and returns at once; an
+            /// upload error is dropped on that thread, as one in starting it is here.
             /// </summary>
             public static void UploadFileAsyc(string remotePage,string localFileName,int delay)
             {
@@ -275,7 +274,11 @@ namespace Tools
                         WebClient wc = new WebClient();
                         string url = remotePage;
                         string file = localFileName;
-                        wc.UploadFile(url, "POST", file);
+                        try
+                        {
+                            wc.UploadFile(url, "POST", file);
+                        }
+                        catch { }
                         wc.Dispose();
                     }));
                     uploadThread.Start();
@@ -347,13 +350,13 @@ namespace Tools
             public void Save(string fileName)
             {
                 // FileMode.Create replaces the whole file with the current set.
-                FileStream fileStream = new FileStream(fileName, FileMode.Create);
-                StreamWriter streamWriter = new StreamWriter(fileStream);
-                streamWriter.Write(GetAllConfig());
+                using (FileStream fileStream = new FileStream(fileName, FileMode.Create))
+                using (StreamWriter streamWriter = new StreamWriter(fileStream))
+                {
+                    streamWriter.Write(GetAllConfig());
 
-                streamWriter.Flush();
-                streamWriter.Close();
-                fileStream.Close();
+                    streamWriter.Flush();
+                }
             }
             //get a config string about all configs inside configList.
             public string GetAllConfig()
