@@ -13,10 +13,10 @@ namespace BraroTec
         byte[] bin;
         bool ispEnable = true;
         bool closeWindowEnable = true;
-        public FormUpdate(string s,string portName,byte[] bin)
+        public FormUpdate(string info,string portName,byte[] bin)
         {
             InitializeComponent();
-            textBoxInfo.Text = s;
+            textBoxInfo.Text = info;
             this.portName = portName;
             this.bin = bin;
         }

@@ -39,12 +39,12 @@ namespace BraroTec
 
 
         /// <summary>
-        /// The third argument is a length, not an end index: (2, 3) copies characters 2..4.
+        /// Copies length characters from start: (2, 3) copies characters 2..4.
         /// </summary>
-        public static string Substring(this StringBuilder sb, int start, int end)
+        public static string Substring(this StringBuilder sb, int start, int length)
         {
             StringBuilder tmp = new StringBuilder();
-            for (int i = start; i < start + end; i++)
+            for (int i = start; i < start + length; i++)
             {
                 tmp.Append(sb[i]);
             }

@@ -26,9 +26,9 @@ namespace Tools
         {
             // Centres by midpoints: a 400-wide parent at X=100 and a 200-wide child give X = 100 +
             // 200 - 100 = 200.
-            int rightChild = formFather.Location.X + formFather.Width / 2 - formChild.Width / 2;
-            int rightDown = formFather.Location.Y + formFather.Height / 2 - formChild.Height / 2;
-            formChild.Location = new Point(rightChild, rightDown);
+            int left = formFather.Location.X + formFather.Width / 2 - formChild.Width / 2;
+            int top = formFather.Location.Y + formFather.Height / 2 - formChild.Height / 2;
+            formChild.Location = new Point(left, top);
         }
 
         #region get serial COM port number.
