@@ -272,11 +272,9 @@ namespace Tools
                     {
                         Thread.Sleep(delay);
                         WebClient wc = new WebClient();
-                        string url = remotePage;
-                        string file = localFileName;
                         try
                         {
-                            wc.UploadFile(url, "POST", file);
+                            wc.UploadFile(remotePage, "POST", localFileName);
                         }
                         catch { }
                         wc.Dispose();
